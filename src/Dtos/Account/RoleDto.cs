@@ -1,0 +1,19 @@
+using Common.Service.Dtos;
+
+namespace Common.Frame.Dtos.Account;
+
+/// <summary>
+/// 职位数据传输对象
+/// </summary>
+public class RoleDto : AuditDto
+{
+    /// <summary>
+    /// 编码
+    /// </summary>
+    public string Code { get; set; } = null!;
+
+    /// <summary>
+    /// 名称
+    /// </summary>
+    public string? Name { get; set; }
+}
