@@ -38,7 +38,7 @@ public interface IRepository<TContext, TEntity> where TContext : DbContext where
     Task BeginAsync();
 
     /// <summary>
-    /// 保存暂存的更改并提交事务
+    /// 保存暂存的更改并提交事务，然后清空跟踪
     /// </summary>
     /// <returns>成功的行数</returns>
     Task<int> CommitAsync();

@@ -32,6 +32,8 @@ public class Repository<TContext, TEntity>(TContext dbContext) : IRepository<TCo
     {
         var count = await DbContext.SaveChangesAsync();
         await DbContext.Database.CommitTransactionAsync();
+        // 工作单元到此结束，之后的读取来自数据库，而不是已跟踪的旧值
+        DbContext.ChangeTracker.Clear();
         return count;
     }
 
