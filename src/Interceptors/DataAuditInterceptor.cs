@@ -3,8 +3,11 @@ using Microsoft.EntityFrameworkCore.Diagnostics;
 using Microsoft.EntityFrameworkCore.Metadata.Internal;
 using Common.Frame.Entities.Trace;
 using Common.NETCore.Extensions;
+using Common.EntityFramework.Services.Interfaces;
 using System;
 using System.Collections.Generic;
+using System.Diagnostics;
+using System.Linq;
 using System.Reflection;
 using System.Threading.Tasks;
 using System.Threading;
@@ -39,7 +42,13 @@ namespace Common.Frame.Interceptors
             // One timestamp is taken per save, so every entry from the same save shares the same
             // CreateAt.
             var date = DateTime.Now;
-            var currentAction = Assembly.GetCallingAssembly().ToString();
+            // The action is the assembly whose code asked for the save: past the interceptor's own
+            // frames, those of EF Core, the runtime and the repository that hands the save on are skipped.
+            var skipped = new[] { typeof(DbContext).Assembly, typeof(object).Assembly, typeof(IRepository<,>).Assembly };
+            var currentAction = new StackTrace().GetFrames()
+                .Select(frame => frame.GetMethod()?.DeclaringType?.Assembly)
+                .SkipWhile(assembly => assembly == typeof(DataAuditInterceptor).Assembly)
+                .FirstOrDefault(assembly => assembly != null && !skipped.Contains(assembly))?.ToString() ?? string.Empty;
             var dataAudits = new List<DataAuditEntity>();
             foreach (var item in dbContext.ChangeTracker.Entries())
             {

@@ -7,7 +7,7 @@ public class TraceTests
     private static readonly double[] Ages = [100, 40, 10, 2, 0.04];
 
     [Fact]
-    public void DataAudit_RecordsEverySavedRowWithOldValuesOnlyForUpdates()
+    public async Task DataAudit_RecordsEverySavedRowWithOldValuesOnlyForUpdates()
     {
         using var f = new FrameHost(dataAudit: true);
         var org = new OrgEntity { Id = "A", ParentId = "Root", Code = "a", Name = "Old" };
@@ -21,6 +21,11 @@ public class TraceTests
         Assert.Equal(["Added", "Modified", "Deleted"], audits.Select(e => e.EntityState));
         Assert.Equal(["Old", "New", "New"], audits.Select(e => Name(e.CurrentValue)));
         Assert.Equal([null, "Old", null], audits.Select(e => e.OriginalValue == null ? null : Name(e.OriginalValue)));
+        // the action names the assembly that asked for the save, past the repository that hands it on
+        Assert.All(audits, e => Assert.Equal(typeof(TraceTests).Assembly.ToString(), e.CurrentAction));
+        f.Add(new OrgEntity { Id = "B", ParentId = "Root", Code = "b", Name = "B" }, new UserEntity { Id = "u", Username = "u" });
+        await f.Get<IOrgService>().UserAddAsync("B", ["u"]);
+        Assert.Equal(typeof(IOrgService).Assembly.ToString(), f.Get<IDataAuditService>().FirstOrDefault(e => e.TableName == "UserOrgs")!.CurrentAction);
 
         using var quiet = FrameHost.Seeded();
         Assert.Empty(quiet.Get<IDataAuditService>().ToList(e => true));
