@@ -33,7 +33,7 @@ Console.WriteLine($"研发部添加用户：{await orgService.UserAddAsync("RD",
 Console.WriteLine("数据审计记录：");
 foreach (var audit in scope.ServiceProvider.GetRequiredService<IDataAuditService>().ToList(e => true))
 {
-    Console.WriteLine($"  {audit.TableName} {audit.EntityState} {audit.CurrentValue}");
+    Console.WriteLine($"  {audit.TableName} {audit.EntityState} [{audit.CurrentAction}] {audit.CurrentValue}");
 }
 
 static void Print(List<Org> orgs, int depth)
