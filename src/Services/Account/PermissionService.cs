@@ -56,8 +56,7 @@ public class PermissionService(IRepository<FrameContext, PermissionEntity> repos
         var isSystem = Repository.DbContext.Set<UserEntity>().Find(userId)?.IsSystem ?? false;
         if (isSystem)
         {
-            var q1 = Repository.Set().OrderBy(e => e.SortNumber).ProjectTo<PermissionDto>(Mapper.ConfigurationProvider);
-            return q1.ToList();
+            return Repository.Set().OrderBy(e => e.SortNumber).ProjectTo<PermissionDto>(Mapper.ConfigurationProvider).ToList();
         }
         // A permission reached through several enabled roles appears once per role; the result is
         // not de-duplicated. The user, the role and the permission must all be enabled.
@@ -94,14 +93,14 @@ public class PermissionService(IRepository<FrameContext, PermissionEntity> repos
                 let permission = rolePermission.Permission
                 where permission.IsEnable
                 select permission;
-        var entities1 = await q.OrderBy(e => e.SortNumber).ToListAsync();
-        return Mapper.Map<List<PermissionDto>>(entities1);
+        var permissions = await q.OrderBy(e => e.SortNumber).ToListAsync();
+        return Mapper.Map<List<PermissionDto>>(permissions);
     }
 
     /// <summary>
     /// 通过UserId获取树状数据
     /// </summary>
-    public List<Models.Account.Permission> GetTreeByUserId(string userId, string parentId = "Root")
+    public List<Permission> GetTreeByUserId(string userId, string parentId = "Root")
     {
         var permissions = GetListByUserId(userId);
         return GetTreeByParentId(permissions, parentId);
@@ -110,7 +109,7 @@ public class PermissionService(IRepository<FrameContext, PermissionEntity> repos
     /// <summary>
     /// 通过UserId获取树状数据
     /// </summary>
-    public async Task<List<Models.Account.Permission>> GetTreeByUserIdAsync(string userId, string parentId = "Root")
+    public async Task<List<Permission>> GetTreeByUserIdAsync(string userId, string parentId = "Root")
     {
         var permissions = await GetListByUserIdAsync(userId);
         return GetTreeByParentId(permissions, parentId);
@@ -119,7 +118,7 @@ public class PermissionService(IRepository<FrameContext, PermissionEntity> repos
     /// <summary>
     /// 通过ParentId获取树状数据
     /// </summary>
-    private List<Models.Account.Permission> GetTreeByParentId(List<PermissionDto> permissions, string parentId)
+    private List<Permission> GetTreeByParentId(List<PermissionDto> permissions, string parentId)
     {
         // Each call rescans the whole list for every node, so building the tree costs roughly n²
         // comparisons. Entries whose ParentId matches no id reachable from parentId never appear
@@ -127,7 +126,7 @@ public class PermissionService(IRepository<FrameContext, PermissionEntity> repos
         return permissions.Where(e => e.ParentId == parentId).Select(e =>
         {
             var children = GetTreeByParentId(permissions, e.Id).ToList();
-            return new Models.Account.Permission
+            return new Permission
             {
                 Data = e,
                 Id = e.Id,
