@@ -54,23 +54,21 @@ public class RoleService (
     /// <returns></returns>
     public async Task<int> UserAddAsync(string keyValue, List<string> userIds)
     {
-        List<UserRoleEntity> q;
         try
         {
             await Repository.BeginAsync();
             // The role's current links are read inside the transaction, so the duplicate check and
             // the insert run within the same transaction.
-            var x = await Repository.GetRepository<UserRoleEntity>().ToListAsync(e => e.RoleId == keyValue);
-            var anyEntities = x;
+            var anyEntities = await Repository.GetRepository<UserRoleEntity>().ToListAsync(e => e.RoleId == keyValue);
             // Only user ids not already linked to the role are added. Ids repeated within userIds
             // itself are not filtered against each other, so the same user passed twice yields two
             // new rows.
-            q = [.. userIds.Select(e => new UserRoleEntity()
+            List<UserRoleEntity> entities = [.. userIds.Select(e => new UserRoleEntity()
             {
                 RoleId = keyValue,
                 UserId = e,
             }).Where(e1 => !anyEntities.Any(e2 => e2.UserId == e1.UserId))];
-            await Repository.GetRepository<UserRoleEntity>().AddAsync(q);
+            await Repository.GetRepository<UserRoleEntity>().AddAsync(entities);
             return await Repository.CommitAsync();
         }
         catch
@@ -90,15 +88,14 @@ public class RoleService (
     /// <returns></returns>
     public async Task<int> UserDeleteAsync(string keyValue, List<string> userIds)
     {
-        List<UserRoleEntity> q;
         try
         { 
             await Repository.BeginAsync();
             // The role's links are loaded and then matched against userIds in memory. Ids in
             // userIds that are not linked to the role are ignored, and an empty list deletes
             // nothing.
-            q = [.. (await Repository.GetRepository<UserRoleEntity>().ToListAsync(e => e.RoleId == keyValue)).Where(e1 => userIds.Any(e2 => e2 == e1.UserId))];
-            await Repository.GetRepository<UserRoleEntity>().DeleteAsync(q);
+            List<UserRoleEntity> entities = [.. (await Repository.GetRepository<UserRoleEntity>().ToListAsync(e => e.RoleId == keyValue)).Where(e1 => userIds.Any(e2 => e2 == e1.UserId))];
+            await Repository.GetRepository<UserRoleEntity>().DeleteAsync(entities);
             return await Repository.CommitAsync();
         }
         catch
