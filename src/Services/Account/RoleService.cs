@@ -222,21 +222,21 @@ public class RoleService (
         // matches no Id and is not parentId never appears. A cycle in ParentId values would
         // recurse without end.
         return [.. (
-            from role in permissionDtos
-            where role.ParentId == parentId
+            from permission in permissionDtos
+            where permission.ParentId == parentId
             select new Permission()
             {
-                Data = role,
-                Id = role.Id,
-                Code = role.Code,
-                Name = role.Name,
-                Icon = role.Icon,
-                Target = role.Target,
-                Enable = role.IsEnable,
+                Data = permission,
+                Id = permission.Id,
+                Code = permission.Code,
+                Name = permission.Name,
+                Icon = permission.Icon,
+                Target = permission.Target,
+                Enable = permission.IsEnable,
                 Open = true,
-                Checked = rolePermissionDtos.Any(rp => rp.Id == role.Id),
-                IsParent = (from r in permissionDtos where r.ParentId == role.Id select r).Count() > 0,
-                Children = [.. GetTreeCheckedByParentId(permissionDtos, role.Id, rolePermissionDtos)],
+                Checked = rolePermissionDtos.Any(rp => rp.Id == permission.Id),
+                IsParent = (from r in permissionDtos where r.ParentId == permission.Id select r).Count() > 0,
+                Children = [.. GetTreeCheckedByParentId(permissionDtos, permission.Id, rolePermissionDtos)],
             }
         )];
     }
