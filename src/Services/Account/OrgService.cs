@@ -23,15 +23,15 @@ namespace Common.Frame.Services.Account
         /// <inheritdoc/>
         public override OrgDto FirstOrDefault(string keyValue)
         {
-            var q = Repository.Set<OrgEntity>().Where(e => e.Id == keyValue).Include(e => e.Parent).FirstOrDefault();
-            return Mapper.Map<OrgDto>(q);
+            var entity = Repository.Set<OrgEntity>().Where(e => e.Id == keyValue).Include(e => e.Parent).FirstOrDefault();
+            return Mapper.Map<OrgDto>(entity);
         }
 
         /// <inheritdoc/>
         public override async Task<OrgDto> FirstOrDefaultAsync(string keyValue)
         {
-            var q = await Repository.Set<OrgEntity>().Where(e => e.Id == keyValue).Include(e => e.Parent).FirstOrDefaultAsync();
-            return Mapper.Map<OrgDto>(q);
+            var entity = await Repository.Set<OrgEntity>().Where(e => e.Id == keyValue).Include(e => e.Parent).FirstOrDefaultAsync();
+            return Mapper.Map<OrgDto>(entity);
         }
 
         /// <summary>
