@@ -113,12 +113,12 @@ public class DataService (IRepository<FrameContext, AuditEntity> repository, IMa
             var keys = props.Select(e => e.Name);
             // Only the keys named by Dto's properties are loaded, rather than the whole config
             // table.
-            List<ConfigDto> ConfigDtos = ConfigService.ToList(e => keys.Contains(e.Key));
+            List<ConfigDto> configDtos = ConfigService.ToList(e => keys.Contains(e.Key));
             foreach (var prop in props)
             {
                 // Matching is by exact property name, so a config row only fills a property whose
                 // name equals its key; properties with no matching row are set to null.
-                var value = ConfigDtos.FirstOrDefault(e => e.Key == prop.Name)?.Value;
+                var value = configDtos.FirstOrDefault(e => e.Key == prop.Name)?.Value;
                 // Config values are strings, so every public property of Dto must accept a string
                 // (or null) or SetValue throws.
                 prop.SetValue(result, value);
@@ -139,10 +139,10 @@ public class DataService (IRepository<FrameContext, AuditEntity> repository, IMa
             result = new Dto();
             PropertyInfo[] props = result.GetType().GetProperties();
             var keys = props.Select(e => e.Name);
-            List<ConfigDto> ConfigDtos = await ConfigService.ToListAsync(e => keys.Contains(e.Key));
+            List<ConfigDto> configDtos = await ConfigService.ToListAsync(e => keys.Contains(e.Key));
             foreach (var prop in props)
             {
-                var value = ConfigDtos.FirstOrDefault(e => e.Key == prop.Name)?.Value;
+                var value = configDtos.FirstOrDefault(e => e.Key == prop.Name)?.Value;
                 prop.SetValue(result, value);
             }
             await DistributedCache.SetAsync(cacheKey, result); // 设置缓存数据
