@@ -10,6 +10,7 @@ using System.Linq.Expressions;
 using Common.Frame.Entities.Account;
 using Common.Service.Service;
 using Common.Service.Pager;
+using Common.Service.Pager.Models;
 using Microsoft.EntityFrameworkCore;
 
 namespace Common.Frame.Services.Frame;
@@ -32,7 +33,7 @@ public class NoticeService : AuditService<FrameContext, NoticeEntity, NoticeDto>
     /// </summary>
     /// <param name="page">分页参数</param>
     /// <returns></returns>
-    public async Task<Service.Pager.IPage<NoticeDto>> SendGetPageAsync(string userId, Service.Pager.Models.Page page)
+    public async Task<IPage<NoticeDto>> SendGetPageAsync(string userId, Page page)
     {
         // Sent notices are matched on the notice's own UserId, whatever their state, so drafts and
         // revoked notices are listed too.
@@ -49,7 +50,7 @@ public class NoticeService : AuditService<FrameContext, NoticeEntity, NoticeDto>
     /// </summary>
     /// <param name="page">分页参数</param>
     /// <returns></returns>
-    public async Task<Service.Pager.IPage<NoticeDto>> ReceiveGetPageAsync(string userId, Service.Pager.Models.Page page)
+    public async Task<IPage<NoticeDto>> ReceiveGetPageAsync(string userId, Page page)
     {
         // Received notices are read through the user rows created on publish, and only while the
         // notice is in the Published state.
@@ -68,7 +69,7 @@ public class NoticeService : AuditService<FrameContext, NoticeEntity, NoticeDto>
     /// </summary>
     /// <param name="page">分页参数</param>
     /// <returns></returns>
-    public async Task<Service.Pager.IPage<NoticeDto>> ReceiveNoReadGetPageAsync(string userId, Service.Pager.Models.Page page)
+    public async Task<IPage<NoticeDto>> ReceiveNoReadGetPageAsync(string userId, Page page)
     {
         return await Repository
             .Set<NoticeEntity>()
