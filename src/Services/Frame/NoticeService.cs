@@ -101,21 +101,21 @@ public class NoticeService : AuditService<FrameContext, NoticeEntity, NoticeDto>
                 // a publish never adds a second set of user rows for the same notice.
                 if (notice.State == "Published") continue;
 
-                var targetUser = notice.TargetUsers;
+                var targetUsers = notice.TargetUsers;
                 // Target "All" replaces the stored target list with every user id present at
                 // publish time; users added later receive no row for this notice.
                 if (notice.Target == "All")
                 {
-                    targetUser = (await Repository.GetRepository<UserEntity>().ToListAsync(e => true))
+                    targetUsers = (await Repository.GetRepository<UserEntity>().ToListAsync(e => true))
                         .Select(e => e.Id)
                         .ToArray();
                 }
 
                 // With no target users the notice keeps its state and no publish time is set, so
                 // it stays unpublished and can be published again later.
-                if (targetUser != null && targetUser.Any())
+                if (targetUsers != null && targetUsers.Any())
                 {
-                    var userNotices = targetUser.Select(e => new UserNoticeEntity
+                    var userNotices = targetUsers.Select(e => new UserNoticeEntity
                     {
                         NoticeId = noticeId,
                         UserId = e
