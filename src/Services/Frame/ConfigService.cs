@@ -4,6 +4,7 @@ using Common.Frame.Dtos.Frame;
 using Common.Frame.Entities.Frame;
 using Common.Frame.Services.Frame.Interfaces;
 using Common.EntityFramework.Extensions;
+using Common.EntityFramework.Services.Interfaces;
 using Common.Service.Service;
 using AutoMapper;
 using FluentValidation;
@@ -17,7 +18,7 @@ namespace Common.Frame.Services.Frame;
 public class ConfigService : AuditService<FrameContext, ConfigEntity, ConfigDto>, IConfigService
 {
     public ConfigService(
-        Common.EntityFramework.Services.Interfaces.IRepository<FrameContext, ConfigEntity> repository,
+        IRepository<FrameContext, ConfigEntity> repository,
         IMapper mapper,
         IValidator<ConfigDto> validator)
         : base(repository, mapper, validator)

@@ -2,6 +2,7 @@ using Common.Frame.Contexts;
 using Common.Frame.Dtos.Trace;
 using Common.Frame.Entities.Trace;
 using Common.Frame.Services.Trace.Interfaces;
+using Common.EntityFramework.Services.Interfaces;
 using Common.Service.Service;
 using AutoMapper;
 using FluentValidation;
@@ -14,7 +15,7 @@ namespace Common.Frame.Services.Trace;
 public class DataAuditService : AuditService<FrameContext, DataAuditEntity, DataAuditDto>, IDataAuditService
 {
     public DataAuditService(
-        Common.EntityFramework.Services.Interfaces.IRepository<FrameContext, DataAuditEntity> repository,
+        IRepository<FrameContext, DataAuditEntity> repository,
         IMapper mapper,
         IValidator<DataAuditDto> validator)
         : base(repository, mapper, validator)

@@ -2,6 +2,7 @@ using Common.Frame.Contexts;
 using Common.Frame.Dtos.Trace;
 using Common.Frame.Entities.Trace;
 using Common.Frame.Services.Trace.Interfaces;
+using Common.EntityFramework.Services.Interfaces;
 using Common.Service.Service;
 using AutoMapper;
 using FluentValidation;
@@ -14,7 +15,7 @@ namespace Common.Frame.Services.Trace;
 public class UserActionService : AuditService<FrameContext, UserActionEntity, UserActionDto>, IUserActionService
 {
     public UserActionService(
-        Common.EntityFramework.Services.Interfaces.IRepository<FrameContext, UserActionEntity> repository,
+        IRepository<FrameContext, UserActionEntity> repository,
         IMapper mapper,
         IValidator<UserActionDto> validator)
         : base(repository, mapper, validator)
